@@ -221,8 +221,9 @@ public class BlockController : Observable, IBlock, IBlockSingle, IDragHandler, I
         }
 
         if(other.tag.ToLower() == "block") {
-            // Collisions within the same parent (blocks of one cluster) are ignored.
-            if(!holding && physics.animation == Animation.NONE && other.transform.parent != transform.parent) {
+            // Only cells of one cluster ignore each other; single blocks share BlocksLeft or
+            // BlocksRight as parent and still collide.
+            if(!holding && physics.animation == Animation.NONE && (other.transform.parent != transform.parent || other.GetComponent<ClusterBlockController>() == null)) {
                 // We're touching another block
                 BlockController otherBlock = other.GetComponent<BlockController>();
                 ClusterBlockController clusterBlock = other.GetComponent<ClusterBlockController>();
@@ -308,7 +309,7 @@ public class BlockController : Observable, IBlock, IBlockSingle, IDragHandler, I
         // in a placeholder.
         if(other.tag.ToLower() == "block" && !holding) {
             if(physics.animation == Animation.NONE || physics.animation == Animation.BLOCK_TO_PLACEHOLDER) {
-                if(other.transform.parent != transform.parent) {
+                if(other.transform.parent != transform.parent || other.GetComponent<ClusterBlockController>() == null) {
                     touchingBlock = false;
 
                     BlockController otherBlock = other.GetComponent<BlockController>();

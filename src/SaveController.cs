@@ -73,7 +73,7 @@ public class SaveController : MonoBehaviour
             }
 
         }
-        catch (InvalidCastException)
+        catch (FormatException)
         {
             Debug.LogError("Kon value voor '" + key + "' niet casten");
         }

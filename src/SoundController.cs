@@ -37,6 +37,7 @@ public class SoundController : MonoBehaviour
 
     public void TradeUnlock()
     {
+        PlayOneShot(Resources.Load<AudioClip>("Sounds/Trade_Unlock"));
     }
 
     public void PlayMenuTheme()
