@@ -31,12 +31,20 @@ static class Game
     }
 
     /// <summary>
-    /// Starts main at a level through the level-select screen and lets its blocks settle.
+    /// Starts main, at level 1 as a plain start and at a later level through the level-select
+    /// screen, and lets its blocks settle.
     /// </summary>
     public static MainController StartLevel(int level)
     {
-        Load("levelSelect");
-        GameObject.FindGameObjectWithTag("LevelSelector").GetComponent<LevelSelection>().SelectLevel(level);
+        if (level == 1)
+        {
+            Load("main");
+        }
+        else
+        {
+            Load("levelSelect");
+            GameObject.FindGameObjectWithTag("LevelSelector").GetComponent<LevelSelection>().SelectLevel(level);
+        }
         Engine.Run(2);
         return Camera.main.GetComponent<MainController>();
     }

@@ -9,9 +9,7 @@ public class MainSceneTests
     [Fact]
     public void PlacingABlockCountsItAndShowsAFadingNumberOne()
     {
-        Game.Load("main");
-        Engine.Run(1);
-        MainController main = Camera.main.GetComponent<MainController>();
+        MainController main = Game.StartLevel(1);
         PlaceholderController slot = GameObject.Find("PlaceholdersLeft").transform.Find("Placeholder").GetComponent<PlaceholderController>();
 
         Game.Drag(125, 450, 125, 350);
@@ -53,9 +51,7 @@ public class MainSceneTests
     [Fact]
     public void LockedHolderRefusesAndUnlockedHoldersSwapBlocksAcross()
     {
-        Game.Load("main");
-        Engine.Run(1);
-        MainController main = Camera.main.GetComponent<MainController>();
+        MainController main = Game.StartLevel(1);
         Game.Drag(125, 450, 380, 450);
         Engine.Run(2);
         Assert.Null(main.TradeLeftToRight.block);
@@ -108,9 +104,7 @@ public class MainSceneTests
     [Fact]
     public void FillingLevelOneCelebratesSavesAndShowsLevelTwoWithTradingUnlocked()
     {
-        Game.Load("main");
-        Engine.Run(1);
-        MainController main = Camera.main.GetComponent<MainController>();
+        MainController main = Game.StartLevel(1);
         Game.Drag(125, 450, 125, 350);
         Game.Drag(675, 450, 675, 350);
         Assert.Equal(1, Game.Sounds("Victory_Cheer"));
