@@ -242,10 +242,11 @@ namespace UnityEngine
 
         static void Trigger(string message, GameObject a, GameObject b)
         {
-            foreach (MonoBehaviour script in a.components.OfType<MonoBehaviour>().Where(s => s.started).ToList())
-                Send(script, message, b.GetComponent<Collider2D>());
-            foreach (MonoBehaviour script in b.components.OfType<MonoBehaviour>().Where(s => s.started).ToList())
-                Send(script, message, a.GetComponent<Collider2D>());
+            foreach ((GameObject self, GameObject other) in new[] { (a, b), (b, a) })
+            {
+                foreach (MonoBehaviour script in self.components.OfType<MonoBehaviour>().Where(s => s.started).ToList())
+                    Send(script, message, other.GetComponent<Collider2D>());
+            }
         }
 
         static Rect Box(GameObject g)
