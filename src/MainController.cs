@@ -149,8 +149,8 @@ public class MainController : MonoBehaviour, IObserver
             }
         }
         // The level is won when each side's filled count equals the placeholder count taken in
-        // LoadLevel.
-        if(leftBlocks == BlocksLeft && rightBlocks == BlocksRight)
+        // LoadLevel, unless the win screen already shows that it is won.
+        if(leftBlocks == BlocksLeft && rightBlocks == BlocksRight && !LevelWin.activeSelf)
         {
             NextLevel();
         }

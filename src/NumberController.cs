@@ -25,7 +25,8 @@ public class NumberController : MonoBehaviour
         text = GetComponent<Text>();
         text.text = number.ToString();
 
-        // Each number gets its own material copy, so recolouring it leaves other texts alone.
+        // Each number gets its own material copy, so recolouring it leaves other texts alone. The
+        // copy is destroyed with the number.
         Material mat = new Material(Resources.Load<Material>("Materials/Text"));
         text.material = mat;
         text.material.color = colors[UnityEngine.Random.Range(0, 1000) % colors.Length];
@@ -51,6 +52,7 @@ public class NumberController : MonoBehaviour
         transform.localScale += new Vector3(0.04f, 0.04f);
         if (color.a <= 0)
         {
+            Destroy(text.material);
             Destroy(gameObject);
         }
     }

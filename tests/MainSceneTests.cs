@@ -124,5 +124,21 @@ public class MainSceneTests
         Engine.Run(1);
         Assert.False(main.TradeLeftToRight.Locked);
         Assert.False(main.TradeRightToLeft.Locked);
+
+        // The cluster is placed, one cell lifted out, the other slots filled, and the cell put
+        // back last: the cluster reports both cells, the second a repeat once the level is full.
+        Game.Drag(125, 500, 150, 400);
+        Engine.Run(2.1f);
+        Engine.Press(new Vector2(125, 400));
+        Engine.Release();
+        Game.Drag(125, 300, 125, 200);
+        Game.Drag(675, 500, 675, 400);
+        Engine.Run(2.1f);
+        Game.Drag(675, 300, 675, 200);
+        Engine.Run(2.1f);
+        Game.Drag(125, 400, 150, 400);
+        Engine.Run(0.5f);
+        Assert.Equal(1, Game.Sounds("Victory_Cheer"));
+        Assert.Equal(3, main.Level);
     }
 }

@@ -25,11 +25,13 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Takes the GameObject out of the scene at the end of the frame.
+        /// Takes a GameObject out of the scene at the end of the frame; other objects, such as a
+        /// material, hold nothing to free here.
         /// </summary>
         public static void Destroy(Object obj)
         {
-            Engine.toDestroy.Add((GameObject)obj);
+            if (obj is GameObject gameObject)
+                Engine.toDestroy.Add(gameObject);
         }
 
         public static void DontDestroyOnLoad(Object target)
