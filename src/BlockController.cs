@@ -45,8 +45,7 @@ public class BlockController : Observable, IBlock, IBlockSingle, IDragHandler, I
                     // animation cleared.
                     if(Vector3.Distance(transform.position, physics.animationGoal) <= 0.1f) {
                         main.Sounds.BlockPlaced();
-                        PlaceholderChangeEventArgs args = new PlaceholderChangeEventArgs(Placeholder, false);
-                        NotifyObservers(args);
+                        NotifyObservers(new PlaceholderChangeEventArgs(Placeholder, false));
                         physics.ResetGravity();
                     }
                     break;
@@ -75,15 +74,13 @@ public class BlockController : Observable, IBlock, IBlockSingle, IDragHandler, I
                                 otherLeft.Physics.side = Side.RIGHT;
                                 // Reparenting moves the block into the other side's container so
                                 // its sibling checks use that side.
-                                GameObject parentRight = GameObject.Find("BlocksRight");
-                                otherLeft.Transform.SetParent(parentRight.transform);
+                                otherLeft.Transform.SetParent(GameObject.Find("BlocksRight").transform);
 
                                 // Left side
                                 otherRight.Physics.animation = Animation.BLOCK_TO_OTHER_SIDE;
                                 otherRight.Physics.animationGoal = main.TradeRightToLeft.transform.position - new Vector3(50f * canvas.scaleFactor + otherRight.Transform.GetComponent<RectTransform>().rect.width / 2 + 1f, 0);
                                 otherRight.Physics.side = Side.LEFT;
-                                GameObject parentLeft = GameObject.Find("BlocksLeft");
-                                otherRight.Transform.SetParent(parentLeft.transform);
+                                otherRight.Transform.SetParent(GameObject.Find("BlocksLeft").transform);
 
                                 // Disable blocks on target
                                 main.TradeLeftToRight.block = null;
@@ -293,8 +290,7 @@ public class BlockController : Observable, IBlock, IBlockSingle, IDragHandler, I
             PlaceholderController pc = other.GetComponent<PlaceholderController>();
             if(pc == Placeholder) {
                 physics.ResetGravity();
-                PlaceholderChangeEventArgs arg = new PlaceholderChangeEventArgs(Placeholder, true);
-                NotifyObservers(arg);
+                NotifyObservers(new PlaceholderChangeEventArgs(Placeholder, true));
             }
             // Clears the slot only if it still points at this block, so another block's claim
             // survives.
@@ -311,13 +307,6 @@ public class BlockController : Observable, IBlock, IBlockSingle, IDragHandler, I
             if(physics.animation == Animation.NONE || physics.animation == Animation.BLOCK_TO_PLACEHOLDER) {
                 if(other.transform.parent != transform.parent || other.GetComponent<ClusterBlockController>() == null) {
                     touchingBlock = false;
-
-                    BlockController otherBlock = other.GetComponent<BlockController>();
-                    ClusterBlockController clusterBlock = other.GetComponent<ClusterBlockController>();
-                    IBlock otherBlockFull = other.GetComponent<IBlock>();
-                    if(otherBlockFull == null) {
-                        otherBlockFull = other.transform.parent.GetComponent<IBlock>();
-                    }
                     if(physics.animation != Animation.NONE && physics.animation != Animation.BLOCK_TO_PLACEHOLDER) {
                         return;
                     }

@@ -216,13 +216,6 @@ public class ClusterBlockController : MonoBehaviour, IBlockSingle, IDragHandler,
             if(physics.animation == Animation.NONE || physics.animation == Animation.BLOCK_TO_PLACEHOLDER) {
                 if(other.transform.parent != transform.parent) {
                     touchingBlock = false;
-
-                    BlockController otherBlock = other.GetComponent<BlockController>();
-                    ClusterBlockController clusterBlock = other.GetComponent<ClusterBlockController>();
-                    IBlock otherBlockFull = other.GetComponent<IBlock>();
-                    if(otherBlockFull == null) {
-                        otherBlockFull = other.transform.parent.GetComponent<IBlock>();
-                    }
                     if(physics.animation != Animation.NONE && physics.animation != Animation.BLOCK_TO_PLACEHOLDER) {
                         return;
                     }

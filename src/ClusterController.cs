@@ -133,14 +133,12 @@ public class ClusterController : Observable, IBlock
                                 // plus 1.
                                 left.Physics.animationGoal = main.TradeLeftToRight.transform.position + new Vector3(50f * canvas.scaleFactor + left.Transform.GetComponent<RectTransform>().rect.width / 2 + 1f, 0);
                                 left.Physics.side = Side.RIGHT;
-                                GameObject blocksRight = GameObject.Find("BlocksRight");
-                                left.Transform.SetParent(blocksRight.transform);
+                                left.Transform.SetParent(GameObject.Find("BlocksRight").transform);
 
                                 right.Physics.animation = Animation.BLOCK_TO_OTHER_SIDE;
                                 right.Physics.animationGoal = main.TradeRightToLeft.transform.position - new Vector3(50f * canvas.scaleFactor + right.Transform.GetComponent<RectTransform>().rect.width / 2 + 1f, 0);
                                 right.Physics.side = Side.LEFT;
-                                GameObject blocksLeft = GameObject.Find("BlocksLeft");
-                                right.Transform.SetParent(blocksLeft.transform);
+                                right.Transform.SetParent(GameObject.Find("BlocksLeft").transform);
 
                                 // Clearing both slots lets the next trade start.
                                 main.TradeLeftToRight.block = null;

@@ -80,7 +80,7 @@ public class GameOverController : MonoBehaviour
                 break;
         }
 
-        int angle = (int)(UnityEngine.Random.Range(0, 1000) % 360);
+        int angle = UnityEngine.Random.Range(0, 1000) % 360;
 
         Vector2 pos = new Vector2(Screen.width / 2, Screen.height / 2);
 

@@ -10,7 +10,7 @@ public class NumberController : MonoBehaviour
     public Side side;
     public int number;
     private Text text;
-    private Color[] colors = new Color[6]
+    private Color[] colors = new Color[]
     {
         Color.blue,
         Color.cyan,
@@ -27,8 +27,7 @@ public class NumberController : MonoBehaviour
 
         // Each number gets its own material copy, so recolouring it leaves other texts alone. The
         // copy is destroyed with the number.
-        Material mat = new Material(Resources.Load<Material>("Materials/Text"));
-        text.material = mat;
+        text.material = new Material(Resources.Load<Material>("Materials/Text"));
         text.material.color = colors[UnityEngine.Random.Range(0, 1000) % colors.Length];
 
         if (side == Side.LEFT)
