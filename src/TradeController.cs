@@ -61,8 +61,8 @@ public class TradeController : MonoBehaviour {
 				animationFrame++;
 				animationTimePassed = 0;
 			}
-			// Checked before indexing so frame 4 never reads past lockPositions.
-			if (animationFrame >= 4) {
+			// Checked before indexing so the frame never reads past lockPositions.
+			if (animationFrame >= lockPositions.Length) {
 				animationFrame = -1;
 				locked = false;
 				lockImg.enabled = false;
