@@ -11,9 +11,9 @@ public class BlockPhysics : MonoBehaviour {
     public Animation animation = Animation.NONE;
     public Vector2 animationGoal = Vector2.zero;
     /// <summary>
-    /// True means gravity is overridden (stopped), not that the block is falling.
+    /// True while gravity is overridden (stopped).
     /// </summary>
-    public bool GravityActive {
+    public bool GravityOverridden {
         get { return overrideGravity; }
     }
 
